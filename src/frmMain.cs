@@ -117,6 +117,7 @@ namespace Dispatcher
             // miSend
             // 
             this.miSend.Text = "Send";
+            this.miSend.Click += new EventHandler(this.btnSend_Click);
             // 
             // miSendAll
             // 

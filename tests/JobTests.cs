@@ -212,16 +212,25 @@ namespace Dispatcher.Tests
             return form;
         }
 
+        /// <summary>
+        /// The control of the given name on the window.
+        /// </summary>
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls[name];
         }
 
+        /// <summary>
+        /// Every control on the window, nested ones included.
+        /// </summary>
         private static IEnumerable<Control> All(Control parent)
         {
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
+        /// <summary>
+        /// Clicks the window's button with the given text.
+        /// </summary>
         private static void Click(Form form, string text)
         {
             All(form).OfType<Button>().First(b => b.Text == text).PerformClick();
@@ -239,6 +248,9 @@ namespace Dispatcher.Tests
             move.Invoke(box, new object[] { new MouseEventArgs(MouseButtons.Left, 0, 100, 50, 0) });
         }
 
+        /// <summary>
+        /// Whether the PNG is all white.
+        /// </summary>
         private static bool IsBlank(string file)
         {
             using (Bitmap png = new Bitmap(file))

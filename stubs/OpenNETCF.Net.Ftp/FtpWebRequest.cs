@@ -171,6 +171,9 @@ namespace OpenNETCF.Net.Ftp
             return Reply();
         }
 
+        /// <summary>
+        /// Reads one line of a reply, its line end included.
+        /// </summary>
         private string ReadLine()
         {
             StringBuilder line = new StringBuilder();
@@ -190,6 +193,9 @@ namespace OpenNETCF.Net.Ftp
             return line.ToString();
         }
 
+        /// <summary>
+        /// Hands out the replies read so far, first reading the next owed one when none is left.
+        /// </summary>
         public override int Read(byte[] buffer, int offset, int count)
         {
             if (pending.Length == 0 && owed > 0)
@@ -202,6 +208,9 @@ namespace OpenNETCF.Net.Ftp
             return n;
         }
 
+        /// <summary>
+        /// Sends raw command lines; each line owes a reply.
+        /// </summary>
         public override void Write(byte[] buffer, int offset, int count)
         {
             // The final reply of a transfer comes ahead of the next command's.
@@ -219,6 +228,9 @@ namespace OpenNETCF.Net.Ftp
             }
         }
 
+        /// <summary>
+        /// Closes the connection.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -228,6 +240,7 @@ namespace OpenNETCF.Net.Ftp
             base.Dispose(disposing);
         }
 
+        // A connection can't seek.
         public override bool CanRead { get { return true; } }
         public override bool CanSeek { get { return false; } }
         public override bool CanWrite { get { return true; } }

@@ -15,6 +15,8 @@ namespace Dispatcher
     {
         public static void SendFile(String fullPath)
         {
+            Stream rs = null, rss = null;   //the control and data connections
+            FileStream fs = null;
             try
             {
                 Cursor.Current = Cursors.WaitCursor; //set the cursor to wait mode
@@ -38,16 +40,16 @@ namespace Dispatcher
                 request.Credentials = new NetworkCredential(ftpLogin, ftpPassword);
                 
                 //setup variables to get raw stream and responses from the server
-                Stream rs = request.GetRequestStream();
+                rs = request.GetRequestStream();
                 StreamReader sr = new StreamReader(rs);
                 string s = sr.ReadToEnd();
 
                 //open the file using a filestream
-                FileStream fs = new FileStream(fullPath, FileMode.Open);
+                fs = new FileStream(fullPath, FileMode.Open);
                 BinaryReader br = new BinaryReader(fs);
 
                 //use the FtpWebRequest, GetResponse, GetReponseStream method to get the response stream object
-                Stream rss = request.GetResponse().GetResponseStream();
+                rss = request.GetResponse().GetResponseStream();
 
                 //setup a writer to store the server response
                 BinaryWriter bw = new BinaryWriter(rss);
@@ -116,6 +118,14 @@ namespace Dispatcher
             {
                 MessageBox.Show(exc.Message);
                 Cursor.Current = Cursors.Default;   //set the cursor to default mode
+            }
+            finally
+            {
+                // release the file and the connections on every path, so a failed upload
+                // leaves the file free for Send All to retry
+                fs?.Close();
+                rss?.Close();
+                rs?.Close();
             }
         }
 

@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -164,8 +167,24 @@ namespace Dispatcher.Tests
         [Fact]
         public void SendKeepsTheFileWhenTheServerCannotBeUsed()
         {
-            // Nothing listens on port 1; a wrong password; a missing setting.
-            foreach ((string key, string value) in new[] { ("ftpHost", "127.0.0.1:1"), ("ftpPassword", "wrong"), ("ftpLogin", null) })
+            // Nothing listens on port 1; a wrong password; a missing setting; a server that hangs
+            // up after the login, once the file is open.
+            TcpListener hangUp = new TcpListener(IPAddress.Loopback, 0);
+            hangUp.Start();
+            Task.Run(() =>
+            {
+                using (TcpClient client = hangUp.AcceptTcpClient())
+                using (StreamReader reader = new StreamReader(client.GetStream()))
+                {
+                    StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
+                    writer.Write("220 Ready\r\n");
+                    reader.ReadLine();
+                    writer.Write("230 Logged in\r\n");
+                    reader.ReadLine();
+                }
+            });
+            string hangUpHost = "127.0.0.1:" + ((IPEndPoint)hangUp.LocalEndpoint).Port;
+            foreach ((string key, string value) in new[] { ("ftpHost", "127.0.0.1:1"), ("ftpPassword", "wrong"), ("ftpLogin", null), ("ftpHost", hangUpHost) })
             {
                 using (frmMain form = Open())
                 {
@@ -181,6 +200,15 @@ namespace Dispatcher.Tests
                     Assert.True(File.Exists(Documents + "signature.png"), key);
                     Assert.False(File.Exists(FtpFolder + "signature.png"), key);
                 }
+            }
+            hangUp.Stop();
+
+            // Send All retries the kept file once the server answers again.
+            using (frmMain form = Open())
+            {
+                Assert.Single(Answer(() => form.Menu.MenuItems[1].MenuItems[1].PerformClick(), f => f.Close()));
+                Assert.True(File.Exists(FtpFolder + "signature.png"));
+                Assert.False(File.Exists(Documents + "signature.png"));
             }
         }
 

@@ -246,8 +246,6 @@ namespace Dispatcher
         /// </summary>
         private void SaveFile()
         {
-            SaveFileDialog sfd = new SaveFileDialog();
-            
             // An empty label code falls back to "signature", so every save without a code gets the
             // same name, signature.png.
             if (string.IsNullOrEmpty(this.txtShippmentLabel.Text))
